@@ -4,7 +4,6 @@ using System.Linq;
 using Brironix.ERPAnalyser.Core;
 using Brironix.ERPAnalyser.Probe.Scripts;
 using Brironix.ERPAnalyser.Probe.Scripts._10.x;
-using Brironix.ERPAnalyser.Schema.Entity;
 
 namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
 {
