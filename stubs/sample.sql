@@ -1,0 +1,35 @@
+-- Part of the SQL Server stand-in: a few sample rows for two companies, dated relative to today.
+-- Monthly rows fall on the first of a month, so they land in one whole month of the chart.
+INSERT INTO Company VALUES ('C001', 'MAIN', 'Acme Manufacturing Ltd', '1 High Street', 'Unit 4', '', 'Leeds', 'West Yorkshire', 'LS1 4AB', 'UK');
+INSERT INTO Company VALUES ('C002', 'MAIN', 'Beta Fabrication Inc', '200 Main St', '', '', 'Dayton', 'OH', '45402', 'USA');
+INSERT INTO Currency VALUES ('C001', 'GBP', 1), ('C001', 'EUR', 0), ('C002', 'USD', 1);
+INSERT INTO GLBook VALUES ('C001', 1), ('C002', 0);
+INSERT INTO FiscalPer VALUES ('C001', 'MAIN', datetime('now', 'localtime', 'start of month'), datetime('now', 'localtime', 'start of month', '+1 months', '-1 days'));
+INSERT INTO FiscalPer VALUES ('C002', 'MAIN', datetime('now', 'localtime', 'start of month'), datetime('now', 'localtime', 'start of month', '+1 months', '-1 days'));
+INSERT INTO FiscalYr VALUES ('C001', 'MAIN', datetime('now', 'localtime', 'start of year'), datetime('now', 'localtime', 'start of year', '+1 years', '-1 days'), '', CAST(strftime('%Y', 'now', 'localtime') AS INT));
+INSERT INTO FiscalYr VALUES ('C002', 'MAIN', datetime('now', 'localtime', 'start of year'), datetime('now', 'localtime', 'start of year', '+1 years', '-1 days'), 'B', CAST(strftime('%Y', 'now', 'localtime') AS INT));
+INSERT INTO GLSyst VALUES ('C001', 1, 0, 1, 1), ('C002', 0, 1, 0, 0);
+INSERT INTO Plant VALUES ('C001', 'MfgSys', 'Main Plant'), ('C001', 'WEST', 'West Plant'), ('C002', 'MfgSys', 'Dayton Plant');
+INSERT INTO LangName VALUES ('enu', 'English (US)'), ('deu', 'German');
+INSERT INTO SysUserFile VALUES ('manager', 'Mary Manager', 'mary@example.com', 0, 'C001~C002', datetime('now', 'localtime', '-2 days'), 'enu');
+INSERT INTO SysUserFile VALUES ('clerk', 'Carl Clerk', 'carl@example.com', 0, 'C001', datetime('now', 'localtime', '-10 days'), '');
+INSERT INTO SysUserFile VALUES ('hans', 'Hans Huber', 'hans@example.com', 0, 'C002', datetime('now', 'localtime', '-30 days'), 'deu');
+INSERT INTO SysUserFile VALUES ('olduser', 'Old User', 'old@example.com', 0, 'C001', datetime('now', 'localtime', '-200 days'), 'enu');
+INSERT INTO SysUserFile VALUES ('gone', 'Gone User', 'gone@example.com', 1, 'C001', datetime('now', 'localtime', '-1 days'), 'enu');
+INSERT INTO Part VALUES ('C001', 0), ('C001', 0), ('C001', 0), ('C001', 1), ('C002', 0);
+INSERT INTO PartBin VALUES ('C001', 'P1'), ('C001', 'P1'), ('C001', 'P2'), ('C002', 'X1');
+INSERT INTO PartRev VALUES ('C001', 1, 1), ('C001', 1, 0), ('C001', 1, 1);
+INSERT INTO Customer VALUES ('C001', 'CUS'), ('C001', 'CUS'), ('C001', 'SUS'), ('C001', 'PRO'), ('C002', 'CUS');
+INSERT INTO CustCnt VALUES ('C001'), ('C001'), ('C001'), ('C002');
+INSERT INTO Vendor VALUES ('C001', 0), ('C001', 0), ('C001', 1), ('C002', 0);
+INSERT INTO POHeader VALUES ('C001', 1, datetime('now', 'localtime', 'start of month', '-1 months')), ('C001', 1, datetime('now', 'localtime', 'start of month', '-2 months')), ('C001', 0, datetime('now', 'localtime', 'start of month', '-2 months'));
+INSERT INTO PODetail VALUES ('C001', 1), ('C001', 1), ('C001', 1), ('C001', 0);
+INSERT INTO PORel VALUES ('C001', 1);
+INSERT INTO OrderHed VALUES ('C001', 1, datetime('now', 'localtime', 'start of month', '-1 months')), ('C001', 0, datetime('now', 'localtime', 'start of month', '-3 months')), ('C001', 0, datetime('now', 'localtime', 'start of month', '-3 months')), ('C002', 1, datetime('now', 'localtime', 'start of month', '-1 months'));
+INSERT INTO OrderDtl VALUES ('C001', 1), ('C001', 1);
+INSERT INTO OrderRel VALUES ('C001', 0);
+INSERT INTO InvcHead VALUES ('C001', 1, datetime('now', 'localtime', 'start of month', '-1 months')), ('C001', 0, datetime('now', 'localtime', 'start of month', '-5 months'));
+INSERT INTO APInvHed VALUES ('C001', 1, datetime('now', 'localtime', 'start of month', '-4 months'));
+INSERT INTO JobHead VALUES ('C001', 0, datetime('now', 'localtime', 'start of month', '-1 months')), ('C001', 1, datetime('now', 'localtime', 'start of month', '-6 months'));
+INSERT INTO LaborDtl VALUES ('C001', 1, datetime('now', 'localtime', 'start of month', '-1 months')), ('C001', 1, datetime('now', 'localtime', 'start of month', '-1 months')), ('C001', 0, datetime('now', 'localtime', 'start of month'));
+INSERT INTO PartTran VALUES ('C001', 1, datetime('now', 'localtime', 'start of month', '-2 months')), ('C001', 0, datetime('now', 'localtime', 'start of month', '-11 months'));
