@@ -123,9 +123,9 @@ namespace Brironix.ERPAnalyser.Probe
                 foreach (var periodParam in retValAnalysis.DynamicPeriodParams)
                 {
                     // Table and column names go into the text unescaped; only the company value is
-                    // quoted, with single quotes doubled. The window is the last 365 days, grouped
-                    // by calendar month.
-                    var sql = string.Format(@"select CAST(YEAR({0}) as integer) as 'Year', CAST(MONTH({1}) as integer) as 'Month',CAST(COUNT(*) as integer) As 'Count' from {2}{3} with(nolock) where Company = '{4}' and {5} >= GETDATE() - 365 and {6} is not null group by YEAR({7}), MONTH({8}) order by YEAR({9}), MONTH({10})",
+                    // quoted, with single quotes doubled. The window starts on the first day of the
+                    // month twelve months back, grouped by calendar month.
+                    var sql = string.Format(@"select CAST(YEAR({0}) as integer) as 'Year', CAST(MONTH({1}) as integer) as 'Month',CAST(COUNT(*) as integer) As 'Count' from {2}{3} with(nolock) where Company = '{4}' and {5} >= DATEADD(month, DATEDIFF(month, 0, GETDATE()) - 12, 0) and {6} is not null group by YEAR({7}), MONTH({8}) order by YEAR({9}), MONTH({10})",
                                                 periodParam.DateFieldName,
                                                 periodParam.DateFieldName,
                                                 Settings.Current.CurrentEnvironment.IsE10 ? @"Erp." : "",

@@ -156,7 +156,7 @@ namespace SqlServerStandIn
             sql = Regex.Replace(sql, @"^\s*SELECT TOP \((\d+)\)(.*)$", "SELECT$2 LIMIT $1", RegexOptions.Singleline | RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"CONVERT\(DATE, *([^()]*)\)", "datetime(date($1))", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"with\(nolock\)", "", RegexOptions.IgnoreCase);
-            sql = Regex.Replace(sql, @"GETDATE\(\) *- *(\d+)", "datetime('now','localtime','-$1 days')", RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"DATEADD\(month, *DATEDIFF\(month, *0, *GETDATE\(\)\) *- *(\d+), *0\)", "datetime('now','localtime','start of month','-$1 months')", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"GETDATE\(\)", "datetime('now','localtime')", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bYEAR\(([^()]*)\)", "CAST(strftime('%Y', $1) AS integer)", RegexOptions.IgnoreCase);
             return Regex.Replace(sql, @"\bMONTH\(([^()]*)\)", "CAST(strftime('%m', $1) AS integer)", RegexOptions.IgnoreCase);

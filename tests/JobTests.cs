@@ -123,6 +123,7 @@ namespace Brironix.ERPAnalyser.Tests
             Insert("POHeader", "C1", true, MonthStart(1));
             Insert("POHeader", "C1", false, MonthStart(1).AddDays(3));
             Insert("POHeader", "C1", true, MonthStart(11));
+            Insert("POHeader", "C1", true, MonthStart(12));
             Insert("POHeader", "C1", true, Today);
             Insert("POHeader", "C1", true, Today.AddDays(-400));
             Insert("LaborDtl", "C1", true, MonthStart(2));
@@ -133,7 +134,7 @@ namespace Brironix.ERPAnalyser.Tests
             Assert.Equal(Enumerable.Range(1, 12).Reverse().Select(i => Today.AddMonths(-i).ToString("MMM yy")), company.TransactionChartLabels);
             var orders = Assert.Single(company.TransactionChartData);
             Assert.Equal("POHeader", orders.Label);
-            Assert.Equal(new[] { 0, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 2 }, orders.Data);
+            Assert.Equal(new[] { 1, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 2 }, orders.Data);
             Assert.Equal(new[] { "LaborDtl", "PartTran" }, company.SubLedgerChartData.Select(d => d.Label));
             Assert.Equal(1, company.SubLedgerChartData[0].Data[10]);
             Assert.Equal(1, company.SubLedgerChartData[1].Data[9]);
