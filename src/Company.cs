@@ -200,7 +200,7 @@ namespace Brironix.ERPAnalyser.Probe
                                                              }).ToArray();
 
                     // Each table becomes its own chart series holding one value, its record count.
-                    var staticChartData = retValAnalysis.StaticData.Where(s => s.CompanyID == company.CompanyID).ToArray();
+                    var staticChartData = retValAnalysis.StaticData?.Where(s => s.CompanyID == company.CompanyID).ToArray() ?? new StaticData[0];
                     company.StaticChartData = new StaticDatum[staticChartData.Length];
                     for (int i = 0; i < staticChartData.Length; i++)
                     {
@@ -216,7 +216,7 @@ namespace Brironix.ERPAnalyser.Probe
                     company.OpenClosedChartData = retValAnalysis.DynamicTotals?.Where(d => d.CompanyID == company.CompanyID).ToDictionary(d => string.Format(@"{0} {1}", d.TotalName, d.TableLabel), d => d.RecordCount) ?? new Dictionary<string, int>();
 
                     // One series per distinct table that has monthly rows for this company.
-                    var uniqueTrans = retValAnalysis.DynamicData.Where(d => d.CompanyID == company.CompanyID).Select(d => d.TableName).Distinct().ToArray();
+                    var uniqueTrans = retValAnalysis.DynamicData?.Where(d => d.CompanyID == company.CompanyID).Select(d => d.TableName).Distinct().ToArray() ?? new string[0];
                     company.TransactionChartData = new StaticDatum[uniqueTrans.Count()];
 
                     // The twelve whole months before the current one, oldest first. Example: on 15
