@@ -247,10 +247,9 @@ namespace Brironix.ERPAnalyser.Probe
                         }
                     }
 
-                    // Contains is a substring test on the joined text, so any label that is part
-                    // of "LaborDtl,PartTran", such as "Part", also goes to the sub-ledger chart.
-                    company.SubLedgerChartData = company.TransactionChartData.Where(r => "LaborDtl,PartTran".Contains(r.Label)).ToArray();
-                    company.TransactionChartData = company.TransactionChartData.Where(r => !"LaborDtl,PartTran".Contains(r.Label)).ToArray();
+                    // Only the LaborDtl and PartTran series go to the sub-ledger chart.
+                    company.SubLedgerChartData = company.TransactionChartData.Where(r => new[] { "LaborDtl", "PartTran" }.Contains(r.Label)).ToArray();
+                    company.TransactionChartData = company.TransactionChartData.Where(r => !new[] { "LaborDtl", "PartTran" }.Contains(r.Label)).ToArray();
 
                     companies.Add(company);
                 }
