@@ -222,14 +222,14 @@ namespace Brironix.ERPAnalyser.Probe
                     // The twelve whole months before the current one, oldest first. Example: on 15
                     // Mar 2024 the labels run from "Mar 23" to "Feb 24"; the current month is left
                     // out.
-                    var lastSixMonths = Enumerable.Range(1, 12).Select(i => new
+                    var lastTwelveMonths = Enumerable.Range(1, 12).Select(i => new
                                                                                 {
                                                                                     Year = DateTime.Today.AddMonths(i * -1).Year,
                                                                                     Month = DateTime.Today.AddMonths(i * -1).Month,
                                                                                     Label = DateTime.Today.AddMonths(i * -1).ToString("MMM yy")
                                                                                 }).Reverse().ToArray();
                     // Labels line up index for index with each series' Data array.
-                    company.TransactionChartLabels = lastSixMonths.Select(l => l.Label).ToArray();
+                    company.TransactionChartLabels = lastTwelveMonths.Select(l => l.Label).ToArray();
                     
                     for (int j = 0; j < uniqueTrans.Length; j++)
                     {
@@ -240,7 +240,7 @@ namespace Brironix.ERPAnalyser.Probe
                         };
                         for (int i = 0; i < 12; i++)
                         {
-                            var date = lastSixMonths[i];
+                            var date = lastTwelveMonths[i];
                             // Months with no row stay 0; if duplicate rows exist, only the first
                             // count is used.
                             company.TransactionChartData[j].Data[i] = retValAnalysis.DynamicData.Where(r => r.CompanyID == company.CompanyID && r.TableName == uniqueTrans[j] && r.Year == date.Year && r.Month == date.Month).Select(r => r.RecordCount).FirstOrDefault();

@@ -34,10 +34,10 @@ namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
             var porlTable = Db.GetTable<TblPORel>();
             var orderTable = Db.GetTable<TblOrderHed>();
             var orderDTable = Db.GetTable<TblOrderDtl>();
-            var orderRTabe = Db.GetTable<TblOrderRel>();
+            var orderRTable = Db.GetTable<TblOrderRel>();
             var invcTable = Db.GetTable<TblInvcHead>();
             var apTable = Db.GetTable<TblAPInvHed>();
-            var jobTable = Db.GetTable<TblIJobHead>();
+            var jobTable = Db.GetTable<TblJobHead>();
             var laborTable = Db.GetTable<TblLaborDtl>();
             var ptTable = Db.GetTable<TblPartTran>();
 
@@ -207,7 +207,7 @@ namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
 
             // sales order releases
             DynamicTotalCalculation(GetTableName(5), GetStatusFieldColumnName(2),
-                            orderRTabe, compTable, false, tableLabelSORel);
+                            orderRTable, compTable, false, tableLabelSORel);
 
             // Invoices
             DynamicTotalCalculation(GetTableName(6), GetStatusFieldColumnName(3),
@@ -254,7 +254,7 @@ namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
         /// Prepares the Dynamic Totals by Company 
         /// </summary>
         public void DynamicTotalCalculation(string tableName, string statusField,
-             System.Collections.Generic.IEnumerable<dynamic> TableResult, Table<TblCompany> compaines,
+             System.Collections.Generic.IEnumerable<dynamic> TableResult, Table<TblCompany> companies,
              bool negative, string tableLabel, string avgField = "")
         {
             // The signature takes IEnumerable<dynamic>, so the joins below run through LINQ to
@@ -267,7 +267,7 @@ namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
                 // throws. The row counts as "Open" when the flag equals !negative. For example,
                 // with negative = false an OpenOrder of true is open; with negative = true a
                 // JobClosed or PostedToGL of false is open.
-                var openByStatusField = TableResult.Join(compaines, open => open.Company, company => company.Company, (open, company) => new { open, company })
+                var openByStatusField = TableResult.Join(companies, open => open.Company, company => company.Company, (open, company) => new { open, company })
                 .Where(d => d.open.GetType().GetProperty(statusField).GetValue(d.open) == !negative)
                 .GroupBy(d => d.open.Company, d => d.open, (company, openGroup) => new
                 {
@@ -290,7 +290,7 @@ namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
 
                 }
                 // closed
-                var closeByStatusField = TableResult.Join(compaines, close => close.Company, company => company.Company, (close, company) => new { close, company })
+                var closeByStatusField = TableResult.Join(companies, close => close.Company, company => company.Company, (close, company) => new { close, company })
                 .Where(d => d.close.GetType().GetProperty(statusField).GetValue(d.close) == negative)
                 .GroupBy(d => d.close.Company, d => d.close, (company, openGroup) => new
                 {
@@ -316,7 +316,7 @@ namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
                     // This step records only which date column to average, one entry per company
                     // with rows in the table. No date values are read here. Distinct runs on the
                     // anonymous type, which compares by the Company value.
-                    var companiesToCompute = TableResult.Join(compaines, dynamicPeriod => dynamicPeriod.Company,
+                    var companiesToCompute = TableResult.Join(companies, dynamicPeriod => dynamicPeriod.Company,
                         company => company.Company, (dynamicPeriod, company) => new
                         {
                             Company = dynamicPeriod.Company
@@ -669,7 +669,7 @@ namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
         /// argument in Run.
         /// </summary>
         [Table(Name = "Erp.JobHead")]
-        public class TblIJobHead
+        public class TblJobHead
         {
             [global::System.Data.Linq.Mapping.ColumnAttribute]
             public string Company

@@ -16,7 +16,7 @@ namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
             var lCompany = new List<Company>();
             var tUser = Db.GetTable<TblSysUserFile>();
             var lUser = new List<User>();
-            var tCurrency = Db.GetTable<TblCurreny>();
+            var tCurrency = Db.GetTable<TblCurrency>();
             var tGLBook = Db.GetTable<TblGLBook>();
             var tFiscalPer = Db.GetTable<TblFiscalPer >();
             var tFiscalYear = Db.GetTable<TblFiscalYr>();
@@ -57,22 +57,22 @@ namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
                 {
                     // A period matches when today falls within its start and end dates, inclusive,
                     // compared by date only. It must also be on the company's own fiscal calendar.
-                    var fiscalPeriods = tFiscalPer.Where(fiscal => fiscal.Company == company.Company && fiscal.FiscalCalendarID == company.FiscalCalendarID && fiscal.StartDate.Value.Date <= System.DateTime.Today.Date && fiscal.EndDate.Value.Date >= System.DateTime.Today.Date).FirstOrDefault();
-                    if (fiscalPeriods != null)
+                    var fiscalPeriod = tFiscalPer.Where(fiscal => fiscal.Company == company.Company && fiscal.FiscalCalendarID == company.FiscalCalendarID && fiscal.StartDate.Value.Date <= System.DateTime.Today.Date && fiscal.EndDate.Value.Date >= System.DateTime.Today.Date).FirstOrDefault();
+                    if (fiscalPeriod != null)
                     {
-                        adjCompany.FiscalPeriodStart = fiscalPeriods.StartDate;
-                        adjCompany.FiscalPeriodEnd = fiscalPeriods.EndDate;
+                        adjCompany.FiscalPeriodStart = fiscalPeriod.StartDate;
+                        adjCompany.FiscalPeriodEnd = fiscalPeriod.EndDate;
                     }
                 }
                 // The fiscal year lookup does not depend on a main book, unlike the period lookup
                 // above. It uses the same inclusive date-only test against today.
-                var fiscalYears = tFiscalYear.Where(fiscal => fiscal.Company == company.Company && fiscal.FiscalCalendarID == company.FiscalCalendarID && fiscal.StartDate.Value.Date <= System.DateTime.Today.Date && fiscal.EndDate.Value.Date >= System.DateTime.Today.Date).FirstOrDefault();
-                if (fiscalYears != null)
+                var fiscalYear = tFiscalYear.Where(fiscal => fiscal.Company == company.Company && fiscal.FiscalCalendarID == company.FiscalCalendarID && fiscal.StartDate.Value.Date <= System.DateTime.Today.Date && fiscal.EndDate.Value.Date >= System.DateTime.Today.Date).FirstOrDefault();
+                if (fiscalYear != null)
                 {
-                    adjCompany.FiscalYearStart = fiscalYears.StartDate;
-                    adjCompany.FiscalYearEnd = fiscalYears.EndDate;
-                    adjCompany.FiscalYear = fiscalYears.FiscalYear;
-                    adjCompany.FiscalYearSuffix = fiscalYears.FiscalYearSuffix;
+                    adjCompany.FiscalYearStart = fiscalYear.StartDate;
+                    adjCompany.FiscalYearEnd = fiscalYear.EndDate;
+                    adjCompany.FiscalYear = fiscalYear.FiscalYear;
+                    adjCompany.FiscalYearSuffix = fiscalYear.FiscalYearSuffix;
                 }
                 // Only the first GL system row for the company is read. With none, all four GL
                 // interface flags stay unset.

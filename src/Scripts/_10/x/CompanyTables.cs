@@ -159,7 +159,7 @@ namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
     /// BaseCurr marks the company's base currency among its currencies.
     /// </summary>
     [Table(Name = "Erp.Currency")]
-    public class TblCurreny
+    public class TblCurrency
     {
         [Column]
         public string CurrencyID { get; set; }
