@@ -109,7 +109,7 @@ namespace Brironix.ERPAnalyser.Probe
         protected override void RunInternal(ReportAnalysis reportAnalysis)
         {
             CompanyData retVal = Utils.RunProbeScript<CompanyData>("Company");
-            CompanyAnalysis retValAnalysis = Utils.RunProbeScript<CompanyAnalysis>("CompanyAnalysis"); ;
+            CompanyAnalysis retValAnalysis = Utils.RunProbeScript<CompanyAnalysis>("CompanyAnalysis");
 
             // The direct query uses SQL Server syntax (with(nolock), GETDATE), so it runs only
             // when the database is not OpenEdge.

@@ -246,7 +246,7 @@ namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
                 DynamicTotals = dynamicTotalsOutput,
                 DynamicPeriodParams = dynamicPeriodParamOutput
 
-            }; ;
+            };
 
         }
 

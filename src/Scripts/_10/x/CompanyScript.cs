@@ -85,7 +85,6 @@ namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
                     adjCompany.GLInventoryEnabled = glSysSettings.PostInvtyWipCos;
                 }
                 lCompany.Add(adjCompany);
-                adjCompany = null;
 
                 // Sites and users are appended to lists shared across all companies, so the result
                 // holds them flattened and keyed by CompanyID.
