@@ -184,56 +184,56 @@ namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
             #region Running total calculations
 
             // Purchase Order
-            DynamicTotalCalculation(GetTableName(0), GetStatusFieldColumnName(0), poTable, compTable,
+            DynamicTotalCalculation(GetTableName((int)TableName.POHeader), GetStatusFieldColumnName((int)StatusField.OpenOrder), poTable, compTable,
                             false, tableLabelPO,
-                            GetAvgFieldName(0));
+                            GetAvgFieldName((int)AvgDateField.OrderDate));
 
             // Purchase Lines
-            DynamicTotalCalculation(GetTableName(1), GetStatusFieldColumnName(1),
+            DynamicTotalCalculation(GetTableName((int)TableName.PODetail), GetStatusFieldColumnName((int)StatusField.OpenLine),
                             podTable, compTable, false, tableLabelPODetail);
 
             // Purchase Releases
-            DynamicTotalCalculation(GetTableName(2), GetStatusFieldColumnName(2),
+            DynamicTotalCalculation(GetTableName((int)TableName.PORel), GetStatusFieldColumnName((int)StatusField.OpenRelease),
                             porlTable, compTable, false, tableLabelPORel);
 
             // Sales orders
-            DynamicTotalCalculation(GetTableName(3), GetStatusFieldColumnName(0),
+            DynamicTotalCalculation(GetTableName((int)TableName.OrderHed), GetStatusFieldColumnName((int)StatusField.OpenOrder),
                             orderTable, compTable, false, tableLabelSO,
-                            GetAvgFieldName(0));
+                            GetAvgFieldName((int)AvgDateField.OrderDate));
 
             // sales order lines
-            DynamicTotalCalculation(GetTableName(4), GetStatusFieldColumnName(1),
+            DynamicTotalCalculation(GetTableName((int)TableName.OrderDtl), GetStatusFieldColumnName((int)StatusField.OpenLine),
                             orderDTable, compTable, false, tableLabelSODetail);
 
             // sales order releases
-            DynamicTotalCalculation(GetTableName(5), GetStatusFieldColumnName(2),
+            DynamicTotalCalculation(GetTableName((int)TableName.OrderRel), GetStatusFieldColumnName((int)StatusField.OpenRelease),
                             orderRTable, compTable, false, tableLabelSORel);
 
             // Invoices
-            DynamicTotalCalculation(GetTableName(6), GetStatusFieldColumnName(3),
+            DynamicTotalCalculation(GetTableName((int)TableName.InvcHead), GetStatusFieldColumnName((int)StatusField.OpenInvoice),
                             invcTable, compTable, false, tableLabelARInvoice,
-                            GetAvgFieldName(1));
+                            GetAvgFieldName((int)AvgDateField.InvoiceDate));
 
             // supplier invoices / payables
-            DynamicTotalCalculation(GetTableName(7), GetStatusFieldColumnName(4),
+            DynamicTotalCalculation(GetTableName((int)TableName.APInvHed), GetStatusFieldColumnName((int)StatusField.OpenPayable),
                             apTable, compTable, false, tableLabelAP,
-                            GetAvgFieldName(1));
+                            GetAvgFieldName((int)AvgDateField.InvoiceDate));
 
             // Jobs pass negative = true because JobClosed is true for a closed job, the opposite
             // sense of the Open* flags.
-            DynamicTotalCalculation(GetTableName(8), GetStatusFieldColumnName(5),
+            DynamicTotalCalculation(GetTableName((int)TableName.JobHead), GetStatusFieldColumnName((int)StatusField.JobClosed),
                             jobTable, compTable, true, tableLabelJob,
-                            GetAvgFieldName(2));
+                            GetAvgFieldName((int)AvgDateField.CreateDate));
 
             // labour transactions
-            DynamicTotalCalculation(GetTableName(9), GetStatusFieldColumnName(6),
+            DynamicTotalCalculation(GetTableName((int)TableName.LaborDtl), GetStatusFieldColumnName((int)StatusField.PostedToGL),
                             laborTable, compTable, true, tableLabelLabor,
-                            GetAvgFieldName(3));
+                            GetAvgFieldName((int)AvgDateField.ClockInDate));
 
             // part transations
-            DynamicTotalCalculation(GetTableName(10), GetStatusFieldColumnName(6),
+            DynamicTotalCalculation(GetTableName((int)TableName.PartTran), GetStatusFieldColumnName((int)StatusField.PostedToGL),
                             ptTable, compTable, true, tableLabelPT,
-                            GetAvgFieldName(4));
+                            GetAvgFieldName((int)AvgDateField.SysDate));
 
             #endregion Running total calculations
 
@@ -282,8 +282,7 @@ namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
                     DynamicTotals dt = new DynamicTotals();
                     dt.CompanyID = groupResult.Company;
                     dt.TableName = tableName;
-                    // Index 0 is DynamicToolType.Open, so reordering that enum changes this label.
-                    dt.TotalName = GetDynamicToolType(0);
+                    dt.TotalName = GetDynamicToolType((int)DynamicToolType.Open);
                     dt.TableLabel = tableLabel;
                     dt.RecordCount = groupResult.Count;
                     dynamicTotalsOutput.Add(dt);
@@ -303,8 +302,7 @@ namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
                     DynamicTotals dt = new DynamicTotals();
                     dt.CompanyID = groupResult.Company;
                     dt.TableName = tableName;
-                    // Index 1 is DynamicToolType.Closed.
-                    dt.TotalName = GetDynamicToolType(1);
+                    dt.TotalName = GetDynamicToolType((int)DynamicToolType.Closed);
                     dt.TableLabel = tableLabel;
                     dt.RecordCount = groupResult.Count;
                     dynamicTotalsOutput.Add(dt);
@@ -345,21 +343,20 @@ namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
         {
             // The int is a position in StatusField, and the returned name must also be a property
             // name on the mapped row types. An index outside the enum makes Enum.GetName return
-            // null, and ToString then throws NullReferenceException. Sales orders reuse 0 to 2 and
-            // part transactions reuse 6, because their tables share those column names.
+            // null, and ToString then throws NullReferenceException. Sales orders reuse OpenOrder to
+            // OpenRelease and part transactions reuse PostedToGL, because their tables share those
+            // column names.
             return Enum.GetName(typeof(CompanyAnalysisScript.StatusField), fieldName).ToString();
         }
 
         public string GetTableName(int fieldName)
         {
-            // Positions here must stay aligned with the GetTableName(0..10) calls in Run.
-            // Inserting or reordering members relabels the output tables.
             return Enum.GetName(typeof(CompanyAnalysisScript.TableName), fieldName).ToString();
         }
 
         /// <summary>
-        /// The same index rules apply as for the other enum lookups. Only 0 and 1 are requested in
-        /// this class.
+        /// The same index rules apply as for the other enum lookups. Only Open and Closed are
+        /// requested in this class.
         /// </summary>
         public string GetDynamicToolType(int fieldName)
         {
@@ -393,8 +390,7 @@ namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
         public enum StatusField
         {
             /// <summary>
-            /// Member order is significant, since callers pass positions rather than names. Each
-            /// name must equal a Boolean property on the mapped classes below.
+            /// Each name must equal a Boolean property on the mapped classes below.
             /// </summary>
             OpenOrder,
             OpenLine,
@@ -410,9 +406,6 @@ namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
         /// </summary>
         public enum TableName
         {
-            /// <summary>
-            /// The order matches the eleven DynamicTotalCalculation calls in Run, index 0 to 10.
-            /// </summary>
             POHeader,
             PODetail,
             PORel,
@@ -431,9 +424,6 @@ namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
         /// </summary>
         public enum AvgDateField
         {
-            /// <summary>
-            /// The order matches the GetAvgFieldName(0..4) calls in Run.
-            /// </summary>
             OrderDate,
             InvoiceDate,
             CreateDate,
