@@ -339,39 +339,39 @@ namespace Brironix.ERPAnalyser.Probe.Scripts._10.x
         /// <summary>
         /// Gets the status field column name
         /// </summary>
-        public string GetStatusFieldColumnName(int fieldName)
+        public string GetStatusFieldColumnName(int position)
         {
             // The int is a position in StatusField, and the returned name must also be a property
             // name on the mapped row types. An index outside the enum makes Enum.GetName return
             // null, and ToString then throws NullReferenceException. Sales orders reuse OpenOrder to
             // OpenRelease and part transactions reuse PostedToGL, because their tables share those
             // column names.
-            return Enum.GetName(typeof(CompanyAnalysisScript.StatusField), fieldName).ToString();
+            return Enum.GetName(typeof(CompanyAnalysisScript.StatusField), position).ToString();
         }
 
-        public string GetTableName(int fieldName)
+        public string GetTableName(int position)
         {
-            return Enum.GetName(typeof(CompanyAnalysisScript.TableName), fieldName).ToString();
+            return Enum.GetName(typeof(CompanyAnalysisScript.TableName), position).ToString();
         }
 
         /// <summary>
         /// The same index rules apply as for the other enum lookups. Only Open and Closed are
         /// requested in this class.
         /// </summary>
-        public string GetDynamicToolType(int fieldName)
+        public string GetDynamicToolType(int position)
         {
-            return Enum.GetName(typeof(CompanyAnalysisScript.DynamicToolType), fieldName).ToString();
+            return Enum.GetName(typeof(CompanyAnalysisScript.DynamicToolType), position).ToString();
         }
 
         /// <summary>
         /// Defines the avg field name
         /// </summary>
-        public string GetAvgFieldName(int fieldName)
+        public string GetAvgFieldName(int position)
         {
             // The returned name is written out as DateFieldName, so it must match the real date
             // column of the table it is paired with. For example, index 1, InvoiceDate, serves
             // both InvcHead and APInvHed.
-            return Enum.GetName(typeof(CompanyAnalysisScript.AvgDateField), fieldName).ToString();
+            return Enum.GetName(typeof(CompanyAnalysisScript.AvgDateField), position).ToString();
         }
 
         /// <summary>
